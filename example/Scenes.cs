@@ -173,7 +173,7 @@ public static class Scenes
                     case 'A':
                         tile.gameObject.tag = "Animal";
                         tile.sprite = new Sprite("Animal");
-                        tile.gameObject.AddComponent<AnimalSpot>();
+                        tile.gameObject.AddComponent<AnimalSpot>().hitSprite = new Sprite("animal (hit)");
                         break;
                     case 'P':
                         tile.sprite = new Sprite("Portal");

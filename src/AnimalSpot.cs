@@ -5,6 +5,7 @@ using UnityEngine.UI;
 public class AnimalSpot : MonoBehaviour
 {
     public GameManager gameManager;
+    public Sprite hitSprite;
     bool hasBeenKilled;
 
     void Start()
@@ -36,5 +37,6 @@ public class AnimalSpot : MonoBehaviour
 
     private void ChangeSprite()
     {
+        GetComponent<SpriteRenderer>().sprite = hitSprite;
     }
 }

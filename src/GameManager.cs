@@ -94,8 +94,14 @@ public class GameManager : MonoBehaviour
         // get all stone objects
         objects = GameObject.FindGameObjectsWithTag("Stone");
         foreach (GameObject obj in objects) {
-            animalObjects.Add(obj);
+            stoneObjects.Add(obj);
             obj.GetComponent<StoneSpot>().gameManager = this;
+        }
+        // get all animal objects
+        objects = GameObject.FindGameObjectsWithTag("Animal");
+        foreach (GameObject obj in objects) {
+            animalObjects.Add(obj);
+            obj.GetComponent<AnimalSpot>().gameManager = this;
         }
         
         // get crystal object
