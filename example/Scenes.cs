@@ -98,7 +98,7 @@ public static class Scenes
     static void Story(params string[] lines)
     {
         var intro = Add<Intro>("Intro");
-        var panels = lines.Select((line, i) => Add<TextMeshProUGUI>("Introduction" + (i + 1))).ToArray();
+        var panels = Enumerable.Range(1, 3).Select(i => Add<TextMeshProUGUI>("Introduction" + i)).ToArray();
         for (int i = 0; i < 3; i++)
         {
             panels[i].text = lines[i];

@@ -174,13 +174,13 @@ namespace UnityEngine
         public static void Quit() => Engine.quit = true;
     }
 
-    public struct Scene
-    {
-        public string name;
-    }
-
     namespace SceneManagement
     {
+        public struct Scene
+        {
+            public string name;
+        }
+
         public static class SceneManager
         {
             public static void LoadScene(string sceneName) => Engine.pending = sceneName;
