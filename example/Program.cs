@@ -57,7 +57,7 @@ public static class Program
         {
             var button = Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<MonoBehaviour>())
                 .Where(b => b.enabled && b.GetType().GetMethod(words[1]) != null)
-                .ElementAt(words.Length > 2 ? int.Parse(words[2]) - 1 : 0);
+                .ElementAtOrDefault(words.Length > 2 ? int.Parse(words[2]) - 1 : 0) ?? throw new ArgumentException("no script on screen has " + words[1]);
             button.GetType().GetMethod(words[1]).Invoke(button, null);
         }
         else if (words[0] == "set")
