@@ -107,7 +107,7 @@ public class GameManager : MonoBehaviour
         // get crystal object
         crystalObject = GameObject.FindWithTag("Crystal");
         // The crystal is optional; in a level without one crystalObject stays null.
-        if(!!crystalObject)
+        if(crystalObject)
         {
             crystalObject.GetComponent<CrystalSpot>().GameManager = this;
         }
